@@ -139,9 +139,9 @@ public class FilteringGameScreen : ScreenBehaviour {
 
 					SaveCode();
 
-					// stimuliCount rises as each display ends, so with stimuliAmount 10 the
-					// session saves 11 trials before sending.
-					if(stimuliCount > stimuliAmount){
+					// stimuliCount rises as each display ends, so the session ends after
+					// stimuliAmount trials.
+					if(stimuliCount >= stimuliAmount){
 						Debug.Log("GAME END");
 						game.SendToDralaren(gameData);
 						EndGame();

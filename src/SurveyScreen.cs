@@ -64,8 +64,7 @@ public class SurveyScreen : ScreenBehaviour {
 		userData.AddField("job", inputJob.text);
 		userData.AddField("industry", inputIndustry.text);
 
-		// Handlers are added on every submit and never removed, and they fire for any send through
-		// Main, not only this form.
+		// They fire for any send through Main, so each handler takes both off before it acts.
 		game.SentToDralaren_Success += new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
 		game.SentToDralaren_Fail += new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
 
@@ -78,12 +77,18 @@ public class SurveyScreen : ScreenBehaviour {
 	/// </summary>
 	void FormSubmitted_Fail(JSONObject obj, string error)
 	{
+		game.SentToDralaren_Success -= new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
+		game.SentToDralaren_Fail -= new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
+
 		//Go to main screen
 		Application.LoadLevel(LevelController.MAIN_MENU);
 	}
 
 	void FormSubmitted_Success(JSONObject obj)
 	{
+		game.SentToDralaren_Success -= new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
+		game.SentToDralaren_Fail -= new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
+
 		//Save Survey
 		game.globalSaveData.AddField("skipSurvey", true);
 		game.Save();
