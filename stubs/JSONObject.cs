@@ -11,9 +11,9 @@ public class JSONObject
 {
 	public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
-	public Type type;
+	private Type type;
 	public List<JSONObject> list;
-	public List<string> keys;
+	private List<string> keys;
 	private string str;
 	private double n;
 	private bool b;
