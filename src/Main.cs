@@ -18,7 +18,7 @@ public class Main : MonoBehaviour {
 	public event SentToDralaren_SuccessEvent SentToDralaren_Success;
 
 	//SINGLETON INSTANCE
-	private Main instance;
+	private static Main instance;
 
 	//UID
 	private string _uid;
@@ -68,7 +68,7 @@ public class Main : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if (Input.GetButtonDown("Clear Save") && Input.GetKeyDown(KeyCode.LeftShift))
+		if (Input.GetButtonDown("Clear Save") && Input.GetKey(KeyCode.LeftShift))
 		{
 			ClearSave();
 		}
@@ -234,9 +234,7 @@ public class Main : MonoBehaviour {
 				if (IsInQueue(json))
 				{
 					RemoveFromQueue(json);
-				}
-
-				if (dataQueue != null && dataQueue.list.Count > 0)
+				} else if (dataQueue != null && dataQueue.list.Count > 0)
 				{
 					SendQueueToDralaren();
 				}

@@ -24,7 +24,7 @@ public class MainMenuScreen : ScreenBehaviour {
 	public void SignInWithLinkedIn_OnClick()
 	{
 		// The user id is passed so the sign-in result can be matched to this device's uid.
-		Application.OpenURL("http://signin.example/auth/linkedin?uid=" + base.game.uid + "&ref=daylight");
+		Application.OpenURL("https://signin.example/auth/linkedin?uid=" + base.game.uid + "&ref=daylight");
 		BeginExitScreen();
 	}
 
@@ -56,6 +56,7 @@ public class MainMenuScreen : ScreenBehaviour {
 	/// </summary>
 	public void BeginExitScreen()
 	{
+		screenAnimator.OnOff -= new ScreenAnimator.OnOffEvent(ExitScreen);
 		screenAnimator.OnOff += new ScreenAnimator.OnOffEvent(ExitScreen);
 		screenAnimator.Off();
 	}

@@ -143,7 +143,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 						keypad.SetActive(false);
 						screenAnimator.CustomAnimation("ToVault2");
 						attempt++;
-						game.memoryAttempts = attempt;
+						game.memoryAttempts = prevAttempts + attempt;
 
 						game.Save();
 					}
@@ -156,8 +156,11 @@ public class MemoryGameScreen : ScreenBehaviour {
 			}
 		}
 
-		if (currentSequence == 8)
+		if (currentSequence == totalSequences)
 		{
+			currentSequence = 0;
+			game.SendToDralaren(gameData);
+			NewGameData();
 			if (attempt == numAttempts)
 			{
 				keypad.SetActive(false);
@@ -170,7 +173,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 				keypad.SetActive(false);
 				screenAnimator.CustomAnimation("ToVault2");
 				attempt++;
-				game.memoryAttempts = attempt;
+				game.memoryAttempts = prevAttempts + attempt;
 
 				game.Save();
 			}
@@ -281,7 +284,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 		//Create Random Sequence
 		for (uint i = 0; i < length; i++)
 		{
-			int digit = Mathf.FloorToInt(UnityEngine.Random.value*10.0f);
+			int digit = Mathf.FloorToInt(UnityEngine.Random.value*10.0f) % 10;
 			sequence.Add(digit);
 		}
 	}
@@ -350,6 +353,10 @@ public class MemoryGameScreen : ScreenBehaviour {
 	{
 		sequenceCounterDisplay.ChangeSwitchState(currentSequence, SequenceDisplay.SUCCESS);
 		currentSequence++;
+		if (currentSequence == totalSequences)
+		{
+			return;
+		}
 		sequenceCounterDisplay.ChangeSwitchState(currentSequence, SequenceDisplay.CURRENT);
 
 		GenerateSequence(startingDigits + currentSequence);
@@ -359,7 +366,10 @@ public class MemoryGameScreen : ScreenBehaviour {
 	void Fail()
 	{
 		sequenceCounterDisplay.ChangeSwitchState(currentSequence, SequenceDisplay.LOCKED);
-		currentSequence--;
+		if (currentSequence > 0)
+		{
+			currentSequence--;
+		}
 		sequenceCounterDisplay.ChangeSwitchState(currentSequence, SequenceDisplay.CURRENT);
 
 		DisplayIncorrect(true);
@@ -451,7 +461,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 		touch.AddField("ts", DateTimeOffset.Now.ToString());
 		touch.AddField("item", button.gameObject.name);
 		
-		Vector3 loc = button.transform.TransformPoint(Input.mousePosition);
+		Vector3 loc = Input.mousePosition;
 		
 		touchPosition.AddField("x", loc.x);
 		touchPosition.AddField("y", loc.y);

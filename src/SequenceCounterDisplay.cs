@@ -15,8 +15,7 @@ public class SequenceCounterDisplay : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Negative indices are ignored, so a fail on the first sequence, which drops the index to -1,
-	/// does nothing here.
+	/// Negative indices are ignored.
 	/// </summary>
 	public void ChangeSwitchState(int switchNum, string state)
 	{

@@ -31,8 +31,8 @@ public class SurveyScreen : ScreenBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Re-evaluated every frame, so the button turns off again if any field becomes invalid or
-		// empty.
-		if (validEmail && inputIndustry.text != string.Empty && inputJob.text != string.Empty)
+		// empty, and stays off while the loader shows a send in progress.
+		if (validEmail && inputIndustry.text != string.Empty && inputJob.text != string.Empty && !loader.activeSelf)
 		{
 			buttonSubmit.interactable = true;
 		} else

@@ -14,6 +14,8 @@ public class JobTests : GameTest
 		var save = Save();
 		Assert.Equal(Object.FindObjectOfType<Main>().uid, (string)save["uid"]);
 		Assert.Equal(Application.version, (string)save["version"]);
+		new GameObject("Main").AddComponent<Main>();
+		Assert.Single(Engine.Objects, obj => obj.GetComponent<Main>() != null);
 
 		save["uid"] = "player-7";
 		save["memory_attempts"] = 3;
@@ -41,19 +43,27 @@ public class JobTests : GameTest
 	public void AFailedSendIsQueuedAndTheNextSendThatSucceedsBringsIt()
 	{
 		Start();
-		player.Do("load 8");
-		FillSurvey("first@example.com", "Games", "Tester");
-		player.Do("SurveyScreen.submitForm");
-		Until(() => Application.loadedLevelName == Levels.Names[LevelController.MAIN_MENU]);
-		Assert.Equal("first@example.com", (string)Save()["dataArr"][0]["email"]);
+		foreach (string email in new[] { "first@example.com", "second@example.com" })
+		{
+			player.Do("load 8");
+			FillSurvey(email, "Games", "Tester");
+			player.Do("SurveyScreen.submitForm");
+			Until(() => Application.loadedLevelName == Levels.Names[LevelController.MAIN_MENU]);
+		}
+		Assert.Equal(new[] { "first@example.com", "second@example.com" }, Save()["dataArr"].AsArray().Select(json => (string)json["email"]));
 		Assert.Null(Save()["skipSurvey"]);
 
 		StartCollector();
 		player.Do("load 8");
-		FillSurvey("second@example.com", "Games", "Tester");
+		FillSurvey("third@example.com", "Games", "Tester");
 		player.Do("SurveyScreen.submitForm");
-		Until(() => Collected().Count == 2 && Save()["dataArr"].AsArray().Count == 0);
-		Assert.Equal(new[] { "second@example.com", "first@example.com" }, Collected().Select(json => (string)json["email"]));
+		Until(() => Collected().Count >= 3 && Save()["dataArr"].AsArray().Count == 0);
+		// More frames, for any queued record sent a second time to arrive.
+		int frames = 0;
+		Until(() => ++frames >= 30);
+		var emails = Collected().Select(json => (string)json["email"]).ToList();
+		Assert.Equal("third@example.com", emails[0]);
+		Assert.Equal(new[] { "first@example.com", "second@example.com" }, emails.Skip(1).Order());
 	}
 
 	[Fact]
@@ -71,6 +81,7 @@ public class JobTests : GameTest
 		player.Do("load 0");
 		player.Do("MainMenuScreen.PlayButton_OnClick");
 		string printed = Printed(() => player.Do("MainMenuScreen.SignInWithLinkedIn_OnClick"));
+		Assert.Contains("OpenURL: https://", printed);
 		Assert.Contains("uid=" + main.uid, printed);
 		player.Wait(0.1f);
 		AssertLevel(LevelController.CUTSCENE_INTRO);
@@ -92,6 +103,8 @@ public class JobTests : GameTest
 		player.Do("MemoryGameScreen.NewGame");
 		string digits = ReadDigits();
 		Assert.Equal(4, digits.Length);
+		Find("1").transform.position = new Vector3(40, 20, 0);
+		Input.mousePosition = new Vector3(45, 22, 0);
 		Press("1", "delete");
 		Assert.Equal(string.Empty, Find("digit1").GetComponent<Text>().text);
 		Submit(digits);
@@ -104,7 +117,7 @@ public class JobTests : GameTest
 		Assert.False(Active("incorrectMarker2"));
 		ReadDigits();
 		Submit("2");
-		ReadDigits();
+		Assert.Equal(4, ReadDigits().Length);
 		Submit("3");
 		Until(() => Collected().Count == 1);
 		var codes = Collected()[0]["codes"].AsArray();
@@ -112,6 +125,7 @@ public class JobTests : GameTest
 		Assert.Equal(new[] { digits, next }, codes.Take(2).Select(code => (string)code["code"]));
 		Assert.Equal(new[] { "1", "delete" }.Concat(digits.Select(c => c.ToString())).Append("submit"),
 			codes[0]["touches"].AsArray().Select(touch => (string)touch["item"]));
+		Assert.Equal("{\"x\":45,\"y\":22}", codes[0]["touches"][0]["pos"].ToJsonString());
 		Assert.True(Active("gameoverDisplay"));
 		Assert.Equal(2, (int)Save()["memory_attempts"]);
 
@@ -123,6 +137,40 @@ public class JobTests : GameTest
 		}
 		Until(() => Application.loadedLevelName == Levels.Names[LevelController.CUTSCENE_FILTERING]);
 		Assert.Equal(2, Collected().Count);
+
+		player.Do("load 1");
+		player.Do("MemoryGameScreen.NewGame");
+		foreach (string guess in new[] { "7", "8", "9" })
+		{
+			ReadDigits();
+			Submit(guess);
+		}
+		Until(() => Collected().Count == 3);
+		Assert.Equal(4, (int)Save()["memory_attempts"]);
+	}
+
+	[Fact]
+	public void ClearingAllSequencesSendsTheSessionOnceAndLeavesTheSecondAttemptToPlay()
+	{
+		StartCollector();
+		Start();
+		player.Do("load 1");
+		player.Do("MemoryGameScreen.NewGame");
+		for (int sequence = 0; sequence < 8; sequence++)
+		{
+			Submit(ReadDigits());
+		}
+		Until(() => Collected().Count == 1);
+		Assert.Equal(8, Collected()[0]["codes"].AsArray().Count);
+		Assert.Equal(string.Empty, Find("digit1").GetComponent<Text>().text);
+		player.Wait(3f);
+		AssertLevel(LevelController.MEMORY_GAME);
+		Assert.True(Active("gameoverDisplay"));
+		Assert.False(Active("keypad"));
+		Assert.Equal(2, (int)Save()["memory_attempts"]);
+
+		player.Do("MemoryGameScreen.NewGame");
+		Assert.Equal(4, ReadDigits().Length);
 	}
 
 	[Fact]
@@ -199,6 +247,8 @@ public class JobTests : GameTest
 		Assert.True(submit.interactable);
 
 		player.Do("SurveyScreen.submitForm");
+		player.Wait(Player.Step);
+		Assert.False(submit.interactable);
 		Until(() => Application.loadedLevelName == Levels.Names[LevelController.MAIN_MENU]);
 		Assert.True((bool)Save()["skipSurvey"]);
 		Assert.Equal("ann@example.com", (string)Collected()[0]["email"]);

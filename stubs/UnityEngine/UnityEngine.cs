@@ -116,8 +116,6 @@ namespace UnityEngine
 		}
 
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-
-		public Vector3 TransformPoint(Vector3 point) => new Vector3(position.x + point.x, position.y + point.y, position.z + point.z);
 	}
 
 	public struct Vector3
@@ -252,7 +250,8 @@ namespace UnityEngine
 
 		public static bool GetButtonDown(string buttonName) => Engine.pressed.Contains(buttonName);
 
-		public static bool GetKeyDown(KeyCode key) => Engine.pressed.Contains(key.ToString());
+		/// <summary>Held, as the start holds a key: for the frame after it is pressed.</summary>
+		public static bool GetKey(KeyCode key) => Engine.pressed.Contains(key.ToString());
 	}
 
 	public static class Time
@@ -302,10 +301,13 @@ namespace UnityEngine
 
 		public static IReadOnlyList<GameObject> Objects => objects;
 
-		/// <summary>Starts afresh with no objects and loads level 0, which buildLevel fills.</summary>
+		/// <summary>Starts afresh, the last run's objects destroyed, and loads level 0, which buildLevel fills.</summary>
 		public static void Start(string[] levels, Action<int> build)
 		{
-			objects.Clear();
+			foreach (var obj in objects.ToList())
+			{
+				Destroy(obj);
+			}
 			coroutines.Clear();
 			pressedNext.Clear();
 			frameCount = 0;
