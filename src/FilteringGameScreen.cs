@@ -213,10 +213,10 @@ public class FilteringGameScreen : ScreenBehaviour {
 	public void ScreenOff(){
 		// Only attempts 0 and 1 load a scene.
 		if(attempt == 0){
-			Application.LoadLevel(6);
+			Application.LoadLevel(LevelController.CUTSCENE_FILTERINGINBETWEEN);
 		}
 		if(attempt == 1){
-			Application.LoadLevel(7);
+			Application.LoadLevel(LevelController.CUTSCENE_ENDGAME);
 		}
 	}
 	
