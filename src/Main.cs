@@ -90,14 +90,11 @@ public class Main : MonoBehaviour {
 	
 	public void Load()
 	{
-		string tempStr;
-		
 		if (File.Exists(Application.persistentDataPath + GAMESAVE_GLOBAL_PATH))
 		{
 			FileStream fileStream = File.Open(Application.persistentDataPath + GAMESAVE_GLOBAL_PATH, FileMode.Open);
 			StreamReader streamReader = new StreamReader(fileStream);
-			tempStr = streamReader.ReadToEnd();
-			globalSaveData = new JSONObject(tempStr);
+			globalSaveData = new JSONObject(streamReader.ReadToEnd());
 			
 			streamReader.Close();
 			fileStream.Close();
@@ -115,13 +112,10 @@ public class Main : MonoBehaviour {
 		}
 
 		//GET UID
-		globalSaveData.GetField(out tempStr, "uid", "null");
-		_uid = tempStr;
+		globalSaveData.GetField(out _uid, "uid", "null");
 
 		//GET GLOBAL INFO
-		int tempInt;
-		globalSaveData.GetField(out tempInt, "memory_attempts", 1);
-		memoryAttempts = tempInt;
+		globalSaveData.GetField(out memoryAttempts, "memory_attempts", 1);
 		//Load Data Object
 		dataQueue = globalSaveData.GetField("dataArr");
 	}

@@ -60,9 +60,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 		screenAnimator = base.gameObject.GetComponent<ScreenAnimator>();
 
 		//Update Attempt Count
-		int temp;
-		game.globalSaveData.GetField(out temp, "memory_attempts", 0);
-		prevAttempts = temp;
+		game.globalSaveData.GetField(out prevAttempts, "memory_attempts", 0);
 
 		NewGameData();
 		attempt++;
