@@ -9,8 +9,8 @@ public class MainMenuScreen : ScreenBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		base.game = FindObjectOfType<Main>();
-		screenAnimator = base.gameObject.GetComponent<ScreenAnimator>();
+		game = FindObjectOfType<Main>();
+		screenAnimator = gameObject.GetComponent<ScreenAnimator>();
 		screenAnimator.On();
 		playDisplay.SetActive(true);
 		signInDisplay.SetActive(false);
@@ -24,7 +24,7 @@ public class MainMenuScreen : ScreenBehaviour {
 	public void SignInWithLinkedIn_OnClick()
 	{
 		// The user id is passed so the sign-in result can be matched to this device's uid.
-		Application.OpenURL("https://signin.example/auth/linkedin?uid=" + base.game.uid + "&ref=daylight");
+		Application.OpenURL("https://signin.example/auth/linkedin?uid=" + game.uid + "&ref=daylight");
 		BeginExitScreen();
 	}
 
@@ -39,7 +39,7 @@ public class MainMenuScreen : ScreenBehaviour {
 	public void PlayButton_OnClick()
 	{
 		bool skipSurvey;
-		base.game.globalSaveData.GetField(out skipSurvey, "skipSurvey", false);
+		game.globalSaveData.GetField(out skipSurvey, "skipSurvey", false);
 		if (skipSurvey)
 		{
 			BeginExitScreen();

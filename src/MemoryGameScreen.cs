@@ -57,7 +57,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		screenAnimator = base.gameObject.GetComponent<ScreenAnimator>();
+		screenAnimator = gameObject.GetComponent<ScreenAnimator>();
 
 		//Update Attempt Count
 		game.globalSaveData.GetField(out prevAttempts, "memory_attempts", 0);

@@ -29,7 +29,7 @@ public class ScreenAnimator : MonoBehaviour {
 
 	void Awake()
 	{
-		animator = base.gameObject.GetComponent<Animator>();
+		animator = gameObject.GetComponent<Animator>();
 	}
 	
 	// Update is called once per frame

@@ -59,7 +59,7 @@ public class SurveyScreen : ScreenBehaviour {
 
 		userData = new JSONObject(JSONObject.Type.OBJECT);
 		userData.AddField("gid", "survey");
-		userData.AddField("uid", base.game.uid);
+		userData.AddField("uid", game.uid);
 		userData.AddField("email", inputEmail.text);
 		userData.AddField("job", inputJob.text);
 		userData.AddField("industry", inputIndustry.text);
