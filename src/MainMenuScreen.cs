@@ -56,8 +56,8 @@ public class MainMenuScreen : ScreenBehaviour {
 	/// </summary>
 	public void BeginExitScreen()
 	{
-		screenAnimator.OnOff -= new ScreenAnimator.OnOffEvent(ExitScreen);
-		screenAnimator.OnOff += new ScreenAnimator.OnOffEvent(ExitScreen);
+		screenAnimator.OnOff -= ExitScreen;
+		screenAnimator.OnOff += ExitScreen;
 		screenAnimator.Off();
 	}
 	

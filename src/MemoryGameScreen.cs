@@ -132,7 +132,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 					if (attempt == numAttempts)
 					{
 						keypad.SetActive(false);
-						screenAnimator.OnOff += new ScreenAnimator.OnOffEvent(EndGame);
+						screenAnimator.OnOff += EndGame;
 						screenAnimator.Off();
 					} else
 					{
@@ -162,7 +162,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 			if (attempt == numAttempts)
 			{
 				keypad.SetActive(false);
-				screenAnimator.OnOff += new ScreenAnimator.OnOffEvent(EndGame);
+				screenAnimator.OnOff += EndGame;
 				screenAnimator.Off();
 			} else
 			{

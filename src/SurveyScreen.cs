@@ -65,8 +65,8 @@ public class SurveyScreen : ScreenBehaviour {
 		userData.AddField("industry", inputIndustry.text);
 
 		// They fire for any send through Main, so each handler takes both off before it acts.
-		game.SentToDralaren_Success += new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
-		game.SentToDralaren_Fail += new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
+		game.SentToDralaren_Success += FormSubmitted_Success;
+		game.SentToDralaren_Fail += FormSubmitted_Fail;
 
 		game.SendToDralaren(userData);
 	}
@@ -77,8 +77,8 @@ public class SurveyScreen : ScreenBehaviour {
 	/// </summary>
 	void FormSubmitted_Fail(JSONObject obj, string error)
 	{
-		game.SentToDralaren_Success -= new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
-		game.SentToDralaren_Fail -= new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
+		game.SentToDralaren_Success -= FormSubmitted_Success;
+		game.SentToDralaren_Fail -= FormSubmitted_Fail;
 
 		//Go to main screen
 		Application.LoadLevel(LevelController.MAIN_MENU);
@@ -86,8 +86,8 @@ public class SurveyScreen : ScreenBehaviour {
 
 	void FormSubmitted_Success(JSONObject obj)
 	{
-		game.SentToDralaren_Success -= new Main.SentToDralaren_SuccessEvent(FormSubmitted_Success);
-		game.SentToDralaren_Fail -= new Main.SentToDralaren_FailEvent(FormSubmitted_Fail);
+		game.SentToDralaren_Success -= FormSubmitted_Success;
+		game.SentToDralaren_Fail -= FormSubmitted_Fail;
 
 		//Save Survey
 		game.globalSaveData.AddField("skipSurvey", true);
