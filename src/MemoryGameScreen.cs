@@ -311,7 +311,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 		string str = string.Empty;
 		for (int i = 0; i < sequence.Count; i++)
 		{
-			str += string.Empty + sequence[i].ToString();
+			str += sequence[i].ToString();
 		}
 		return str;
 	}
@@ -321,7 +321,7 @@ public class MemoryGameScreen : ScreenBehaviour {
 		string str = string.Empty;
 		for (int i = 0; i < enteredSequence.Count; i++)
 		{
-			str += string.Empty + enteredSequence[i].ToString();
+			str += enteredSequence[i].ToString();
 		}
 		return str;
 	}
