@@ -29,18 +29,18 @@ public class FilteringStimuliController : MonoBehaviour {
 		// After any display, exactly one of right and left is true.
 		right = true;
 		left = false;
-		int sequence = Mathf.FloorToInt(UnityEngine.Random.value * rightStimuli.Length);
-		rightStimuli[sequence].SetActive(true);
-		currentStimuli = rightStimuli[sequence].GetComponent<FilteringStimuli>();
+		int index = Mathf.FloorToInt(UnityEngine.Random.value * rightStimuli.Length);
+		rightStimuli[index].SetActive(true);
+		currentStimuli = rightStimuli[index].GetComponent<FilteringStimuli>();
 	}
 
 	public void DisplayLeftStimuli() {
 		ClearStimuli();
 		right = false;
 		left = true;
-		int sequence = Mathf.FloorToInt(UnityEngine.Random.value * leftStimuli.Length);
-		leftStimuli[sequence].SetActive(true);
-		currentStimuli = leftStimuli[sequence].GetComponent<FilteringStimuli>();
+		int index = Mathf.FloorToInt(UnityEngine.Random.value * leftStimuli.Length);
+		leftStimuli[index].SetActive(true);
+		currentStimuli = leftStimuli[index].GetComponent<FilteringStimuli>();
 	}
 
 	public void ClearStimuli () {
